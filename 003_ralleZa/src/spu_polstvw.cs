@@ -358,6 +358,18 @@ namespace ralleZa
         private void OnImageClicked(object sender)
         {
             string sMethodName = "spu_polstvw!OnImageClicked";
+
+            try
+            {
+                if (OnClickImage != null)
+                {
+                    OnClickImage(((spu_potnvw)sender).m_strImagePath);
+                }
+            }
+            catch (Exception e)
+            {
+                m_poErrLog.logError(sMethodName, e);
+            }
         }
 
         private void OnImageDoubleClicked(object sender)

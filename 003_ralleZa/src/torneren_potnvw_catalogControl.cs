@@ -21,7 +21,7 @@ namespace ralleZa
 		MouseOver		= 3
 	}
 
-	public class torneren_potnvw : System.Windows.Forms.UserControl
+	public class spu_potnvw : System.Windows.Forms.UserControl
 	{
 		private const int m_intMaxBorderWidth = 3;
 		public bool m_bSelected;
@@ -71,7 +71,7 @@ namespace ralleZa
 		public event imageClicked OnImageClicked;
 		public event imageDoubleClicked OnImageDoubleClicked;
 
-		public torneren_potnvw()
+		public spu_potnvw()
 		{
 			// Repaints the whole control on every resize, so the border follows the new size.
 			SetStyle(ControlStyles.ResizeRedraw, true);
@@ -517,7 +517,8 @@ namespace ralleZa
 
 				System.Drawing.Image.GetThumbnailImageAbort callb =new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback);
 
-				objBitmap=new Bitmap(m_strImagePath);
+				System.IO.FileStream fsImage = new System.IO.FileStream(m_strImagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+				objBitmap=new Bitmap(fsImage);
 
 				// Aspect ratios are height over width. If the image is relatively taller than the
 				// box, height limits the fit. Example: box 200x100 (ratio 0.5) and image 800x600
@@ -556,9 +557,10 @@ namespace ralleZa
 				pbxThumbnail.Top += deltaT;
 				pbxThumbnail.Left += deltaL;
 					
-				// Only the generated thumbnail is kept. Disposing the source bitmap releases the
-				// image file, which GDI+ holds open while the bitmap built from it is alive.
+				// Only the generated thumbnail is kept. Disposing the source bitmap and closing its
+				// stream releases the image file, which stays open while the bitmap built from it is alive.
 				objBitmap.Dispose();
+				fsImage.Close();
 			}
 			catch (Exception e)
 			{

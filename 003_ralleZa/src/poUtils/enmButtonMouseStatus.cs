@@ -1,0 +1,9 @@
+namespace poUtils
+{
+	public enum enmButtonMouseStatus
+	{
+		msNormal,
+		enmNoMouse,
+		MouseUp
+	}
+}

@@ -1,0 +1,11 @@
+namespace poUtils
+{
+	public enum enmButtonType
+	{
+		etFreeFlow,
+		enmOther,
+		EXIT,
+		OK,
+		BLUEBUTTON
+	}
+}
