@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Starts runUploader the way a user does: builds if needed, starts the stand-ins it talks to,
+# runs it under Mono, and stops the stand-ins once it and the uploader it launched have ended.
+set -u
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build -nologo -v q 001_runUploader/runUploader.csproj >/dev/null || exit 1
+
+python3 -m http.server 8766 --bind 127.0.0.1 --directory stubs/updatesite >/dev/null 2>&1 &
+standins=$!
+trap 'kill $standins 2>/dev/null' EXIT
+sleep 1
+
+mono bin/runUploader.exe
+while pgrep -f 'quaviVel\.exe' >/dev/null; do sleep 1; done
