@@ -1,13 +1,17 @@
 #!/usr/bin/env bash
-# Starts runUploader the way a user does: builds if needed, starts the stand-ins it talks to,
-# runs it under Mono, and stops the stand-ins once it and the uploader it launched have ended.
+# Starts runUploader the way a user does: builds if needed, starts the stand-ins it and the uploader
+# talk to, runs it under Mono, and stops the stand-ins once it and the uploader it launched have ended.
 set -u
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-dotnet build -nologo -v q 001_runUploader/runUploader.csproj >/dev/null || exit 1
+for project in 001_runUploader/runUploader.csproj stubs/spuploaderws/spuploaderws.csproj; do
+    dotnet build -nologo -v q "$project" >/dev/null || exit 1
+done
 
-python3 -m http.server 8766 --bind 127.0.0.1 --directory stubs/updatesite >/dev/null 2>&1 &
+mono stubs/spuploaderws/bin/spuploaderws.exe 8765 >/dev/null &
 standins=$!
+python3 -m http.server 8766 --bind 127.0.0.1 --directory stubs/updatesite >/dev/null 2>&1 &
+standins="$standins $!"
 trap 'kill $standins 2>/dev/null' EXIT
 sleep 1
 
