@@ -535,7 +535,7 @@ namespace runUploader
             {
                 Process myProcess = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
-                string sPath = Application.StartupPath + "\\quaviVel.exe";
+                string sPath = Path.Combine(Application.StartupPath, "quaviVel.exe");
                 startInfo.FileName = sPath;
                 startInfo.WindowStyle = ProcessWindowStyle.Normal;
                 myProcess = Process.Start(startInfo);

@@ -6,7 +6,6 @@ using System.IO;
 using System.Xml;
 using System.Diagnostics;
 using poUtils;
-using spupoImageUtils;
 
 namespace quaviVel
 {

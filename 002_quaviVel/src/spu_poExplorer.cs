@@ -382,7 +382,7 @@ namespace quaviVel
             this.lblLoadImage.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
             this.lblLoadImage.Location = new System.Drawing.Point(8, 8);
             this.lblLoadImage.Name = "lblLoadImage";
-            this.lblLoadImage.Size = new System.Drawing.Size(984, 16);
+            this.lblLoadImage.Size = new System.Drawing.Size(984, 20);
             this.lblLoadImage.TabIndex = 11;
             this.lblLoadImage.Text = "Click a folder to browse images";
             // 
@@ -687,7 +687,7 @@ namespace quaviVel
 						TreeNode tnode = pNode.Nodes.Add(i.Name);
 						// A child's path is built from its parent's Tag. For example,
 						// "D:\Data\Desktop" plus "Trips" gives "D:\Data\Desktop\Trips".
-						tnode.Tag = pNode.Tag + @"\" + i.Name;
+						tnode.Tag = Path.Combine(pNode.Tag.ToString(), i.Name);
 						tnode.ImageIndex = 6;
 						tnode.SelectedImageIndex = 7;
 						// This empty child only gives the node an expand button. It is cleared
