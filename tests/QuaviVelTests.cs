@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using quaviVel;
 using Xunit;
 
