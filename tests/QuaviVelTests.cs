@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using quaviVel;
 using Xunit;
 
@@ -38,14 +39,44 @@ public class AlbumService : IDisposable
     }
 }
 
-public class QuaviVelTests : IClassFixture<AlbumService>
+/// <summary>
+/// Holds the login that the machine had saved before a test, and puts it back when disposed.
+/// </summary>
+public class KeptLogin : IDisposable
+{
+    const string KeyPath = @"Software\PelriRio\ScrapbookFlair";
+    static readonly string[] Names = { "SPUserEmail", "SPFlairUser" };
+    readonly object[] values;
+
+    public KeptLogin()
+    {
+        using (RegistryKey key = Registry.LocalMachine.OpenSubKey(KeyPath))
+            values = Names.Select(name => key == null ? null : key.GetValue(name)).ToArray();
+    }
+
+    public void Dispose()
+    {
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(KeyPath))
+            for (int i = 0; i < Names.Length; i++)
+                if (values[i] == null) key.DeleteValue(Names[i], false);
+                else key.SetValue(Names[i], values[i]);
+    }
+}
+
+public class QuaviVelTests : IClassFixture<AlbumService>, IDisposable
 {
     readonly AlbumService service;
+    readonly KeptLogin keptLogin = new KeptLogin();
 
     public QuaviVelTests(AlbumService service)
     {
         this.service = service;
         new poSaveUploadLogin().saveUploadLogin("SP", "demo@example.com", "demo123");
+    }
+
+    public void Dispose()
+    {
+        keptLogin.Dispose();
     }
 
     [Fact]

@@ -83,13 +83,16 @@ public class QueueSplitterLoginTests
     [Fact]
     public void SavedLoginReadsBackAndIsNotKeptPlain()
     {
-        poSaveUploadLogin login = new poSaveUploadLogin();
-        Assert.True(login.saveUploadLogin("SP", "demo@example.com", "demo123"));
-        string email = "", password = "";
-        Assert.True(login.getUploadLogin("SP", ref email, ref password));
-        Assert.Equal("demo@example.com", email);
-        Assert.Equal("demo123", password);
-        using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\PelriRio\ScrapbookFlair"))
-            Assert.NotEqual("demo123", key.GetValue("SPFlairUser"));
+        using (new KeptLogin())
+        {
+            poSaveUploadLogin login = new poSaveUploadLogin();
+            Assert.True(login.saveUploadLogin("SP", "demo@example.com", "demo123"));
+            string email = "", password = "";
+            Assert.True(login.getUploadLogin("SP", ref email, ref password));
+            Assert.Equal("demo@example.com", email);
+            Assert.Equal("demo123", password);
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\PelriRio\ScrapbookFlair"))
+                Assert.NotEqual("demo123", key.GetValue("SPFlairUser"));
+        }
     }
 }
