@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using runUploader;
 using Xunit;
@@ -57,5 +60,46 @@ public class RunUploaderTests
             ThumbnailListTests.Pump(() => false, 0.4);
             Assert.Equal(stopped, mover.Left);
         }
+    }
+
+    [Fact]
+    public void UpdateCheckThatFailsSaysSoAndStillStartsTheUploader()
+    {
+        // The test host has no settings file for the check, so it fails like an unreachable
+        // site, and no quaviVel.exe, so starting the uploader shows its error. Controls touched
+        // off the form's thread throw, as they do on Windows.
+        List<string> messages = new List<string>();
+        bool ended = false;
+        Control.CheckForIllegalCrossThreadCalls = true;
+        Thread ui = new Thread(() =>
+        {
+            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100 };
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !(f is frmCheckUpdate)).ToArray())
+                {
+                    messages.Add(box.Text);
+                    box.Close();
+                }
+            };
+            closer.Start();
+            Application.Run(new frmCheckUpdate());
+            closer.Dispose();
+            ended = true;
+        });
+        ui.IsBackground = true;
+        try
+        {
+            ui.Start();
+            ui.Join(20000);
+        }
+        finally
+        {
+            Control.CheckForIllegalCrossThreadCalls = false;
+        }
+
+        Assert.True(ended);
+        // The failure message, then the launcher's error for the missing uploader.
+        Assert.Equal(new[] { "Check Update", "Error" }, messages);
     }
 }

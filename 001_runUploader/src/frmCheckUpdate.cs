@@ -230,7 +230,7 @@ namespace runUploader
                     strWebAddress=nodes.Item(iLoop).Attributes.GetNamedItem("URL").Value;
                 }
                 
-                m_bytUpdateXML = objWC.DownloadData(strWebAddress);
+                using (objWC) m_bytUpdateXML = objWC.DownloadData(strWebAddress);
                 return true;
             }
             catch (Exception ex)
@@ -333,7 +333,7 @@ namespace runUploader
                     return;
                 }
                 //byte array to string
-                string strUpdateXML=System.Text.Encoding.ASCII.GetString(m_bytUpdateXML);
+                string strUpdateXML=new StreamReader(new MemoryStream(m_bytUpdateXML)).ReadToEnd();
                 XmlDocument objXD=new XmlDocument();
                 objXD.LoadXml(strUpdateXML);
                 XmlNodeList nodes;
@@ -355,13 +355,13 @@ namespace runUploader
         protected virtual void OnDownloadDoneEvent(bool bSuccess)
         {
             if (DownloadDoneEvent!=null)
-                DownloadDoneEvent(bSuccess);
+                Invoke(DownloadDoneEvent, bSuccess);
         }
 
         protected virtual void OnCheckWebDoneEvent(bool bSuccess)
         {
             if (CheckWebDoneEvent!=null)
-                CheckWebDoneEvent(bSuccess);
+                Invoke(CheckWebDoneEvent, bSuccess);
         }
         public void frmCheckUpdate_DownloadDoneEvent(bool bSuccess)
         {
@@ -373,6 +373,7 @@ namespace runUploader
         	if (!bSuccess)
             {
                 lblCheckResult.Text=m_strErrMsg;
+                MessageBox.Show(this,m_strErrMsg,"Check Update");
             }
             else
             {
@@ -397,9 +398,8 @@ namespace runUploader
                 if (!bSuccess)
                 {
                     MessageBox.Show(this,"Failed to to access Internet to check update. Please verify your Internet Connection.","Check Update");
-                    return;
                 }
-                if (checkUpdate())
+                else if (checkUpdate())
                 {
                     string strMessage="There is an update available on the web. Would you like to download and install it?";
                     string caption="Check Update";
@@ -481,12 +481,16 @@ namespace runUploader
                 {
                     File.Delete(strDestination);
                 }
-				client.DownloadFile(m_strDownloadURL,strDestination);
+				using (client) client.DownloadFile(m_strDownloadURL,strDestination);
                 //need to unzip           
                 UNZIP testzip=new UNZIP();
-                testzip.DoUnZIP(strDestination,Application.StartupPath+"\\");
-                btnCancelCheck.Text="Close";
-                btnDownload.Visible=false;
+                if (testzip.DoUnZIP(strDestination,Application.StartupPath+"\\")!="")
+                    return false;
+                Invoke(new MethodInvoker(delegate
+                {
+                    btnCancelCheck.Text="Close";
+                    btnDownload.Visible=false;
+                }));
             }
 			catch (Exception ex)
 			{
