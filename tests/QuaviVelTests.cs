@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using quaviVel;
+using ralleZa;
 using Xunit;
 
 /// <summary>
@@ -134,5 +137,86 @@ public class QuaviVelTests : IClassFixture<AlbumService>, IDisposable
         Assert.False(File.Exists(Path.Combine(Application.StartupPath, "SPuploadqueue.txt")));
         Assert.Empty(Directory.GetFiles(Path.Combine(Application.StartupPath, "working", "upload")));
         Directory.Delete(Path.Combine(Application.StartupPath, "working"), true);
+    }
+
+    static void Click(Control control)
+    {
+        typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+    }
+
+    [Fact]
+    public void ExplorerBrowsesAFolderRereadsTheDesktopAndSavesItsQueue()
+    {
+        const string ShellFolders = @"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders";
+        string desktop = ThumbnailListTests.NewFolder(), pics = Path.Combine(desktop, "pics");
+        Directory.CreateDirectory(pics);
+        Directory.CreateDirectory(Path.Combine(desktop, "other"));
+        ThumbnailListTests.NewImage(pics, "a.png", 40, 20);
+        ThumbnailListTests.NewImage(pics, "b.jpg", 20, 40);
+        Directory.CreateDirectory(service.Album("Trip"));
+        string queueFile = Path.Combine(Application.StartupPath, ".uploadqueue.txt");
+        RegistryKey kept = Registry.CurrentUser.OpenSubKey(ShellFolders);
+        object[] keptPaths = kept == null ? null : new[] { kept.GetValue("Desktop"), kept.GetValue("Personal") };
+        List<string> dialogs = new List<string>();
+        // Controls touched off the form's thread throw, as they do on Windows.
+        Control.CheckForIllegalCrossThreadCalls = true;
+        try
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ShellFolders))
+            {
+                key.SetValue("Desktop", desktop);
+                key.SetValue("Personal", ThumbnailListTests.NewFolder());
+            }
+            using (System.Windows.Forms.Timer closer = ThumbnailListTests.CloseOtherForms(dialogs, typeof(spu_poExplorer)))
+            using (spu_poExplorer explorer = new spu_poExplorer())
+            {
+                explorer.Show();
+                TreeView tree = (TreeView)explorer.Controls.Find("tvw", true)[0];
+                Label status = (Label)explorer.Controls.Find("lblLoadImage", true)[0];
+                spu_polstvw list = (spu_polstvw)explorer.Controls.Find("spu_polstvw1", true)[0];
+                TreeNode desktopNode = tree.Nodes[0];
+                string[] desktopChildren = { "Local Computer", "My Documents", "other", "pics" };
+                Assert.Equal(desktopChildren, desktopNode.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
+
+                Click(tree);
+                tree.SelectedNode = desktopNode.Nodes.Cast<TreeNode>().First(n => n.Text == "pics");
+                ThumbnailListTests.Pump(() => status.Text.StartsWith("Done."));
+                Assert.StartsWith("Done.", status.Text);
+                list.selectAllImages();
+                Assert.Equal(2, list.getFileNames().Length);
+
+                // Expanding the Desktop again reads its folders once more, in place of the old ones.
+                desktopNode.Collapse();
+                desktopNode.Expand();
+                Assert.Equal(desktopChildren, desktopNode.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
+
+                // The album choice is closed, so nothing is queued yet; the selection is kept.
+                Click(explorer.Controls.Find("btnOK", true)[0]);
+                explorer.saveUploadQueue("Trip");
+                Assert.Equal(new[] { "Trip|" + pics + "\\a.png", "Trip|" + pics + "\\b.jpg" }, File.ReadAllLines(queueFile).OrderBy(l => l));
+
+                // A queue that can't be written is told.
+                File.Delete(queueFile);
+                Directory.CreateDirectory(queueFile);
+                explorer.saveUploadQueue("Trip");
+                ThumbnailListTests.Pump(() => dialogs.Count == 2, 2);
+                Assert.Equal(new[] { "Select Album", "" }, dialogs);
+            }
+        }
+        finally
+        {
+            Control.CheckForIllegalCrossThreadCalls = false;
+            if (kept == null)
+                Registry.CurrentUser.DeleteSubKeyTree(ShellFolders, false);
+            else
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ShellFolders))
+                {
+                    key.SetValue("Desktop", keptPaths[0]);
+                    key.SetValue("Personal", keptPaths[1]);
+                }
+            if (Directory.Exists(queueFile))
+                Directory.Delete(queueFile);
+            File.Delete(queueFile);
+        }
     }
 }

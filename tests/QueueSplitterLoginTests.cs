@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using quaviVel;
 using Xunit;
@@ -78,6 +79,20 @@ public class QueueSplitterLoginTests
         Assert.Equal(-1, splitter.checkHeader(root + "_0000.pie"));
         Assert.StartsWith(" Invalid Lead File Header", splitter.strErrorMessage);
         Assert.False(splitter.concatFile(root, target));
+
+        // The piece marker comes from the name's inner chars: a dot alone, or a char that takes
+        // two bytes, can't be one.
+        foreach (string name in new[] { "a.b", "a\u00e9b" })
+        {
+            string source = Path.Combine(ThumbnailListTests.NewFolder(), name);
+            File.WriteAllBytes(source, data);
+            root = Path.Combine(ThumbnailListTests.NewFolder(), name);
+            Task<int> split = Task.Run(() => splitter.splitFile(source, root, 1000));
+            Assert.True(split.Wait(10000), name);
+            Assert.Equal(3, split.Result);
+            Assert.True(splitter.concatFile(root, target), splitter.strErrorMessage);
+            Assert.Equal(data, File.ReadAllBytes(Path.Combine(target, name)));
+        }
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using runUploader;
@@ -73,16 +72,7 @@ public class RunUploaderTests
         Control.CheckForIllegalCrossThreadCalls = true;
         Thread ui = new Thread(() =>
         {
-            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100 };
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !(f is frmCheckUpdate)).ToArray())
-                {
-                    messages.Add(box.Text);
-                    box.Close();
-                }
-            };
-            closer.Start();
+            System.Windows.Forms.Timer closer = ThumbnailListTests.CloseOtherForms(messages, typeof(frmCheckUpdate));
             Application.Run(new frmCheckUpdate());
             closer.Dispose();
             ended = true;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -35,6 +36,25 @@ public class ThumbnailListTests
             Application.DoEvents();
             System.Threading.Thread.Sleep(10);
         }
+    }
+
+    /// <summary>
+    /// Closes, each tenth of a second, every open form that is not of a kept type, and notes its
+    /// caption: dialogs and message boxes answer as if closed by the user.
+    /// </summary>
+    internal static Timer CloseOtherForms(List<string> captions, Type kept)
+    {
+        Timer closer = new Timer { Interval = 100 };
+        closer.Tick += (s, e) =>
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !kept.IsInstanceOfType(f)).ToArray())
+            {
+                captions.Add(box.Text);
+                box.Close();
+            }
+        };
+        closer.Start();
+        return closer;
     }
 
     static spu_polstvw ShownList(Form form)

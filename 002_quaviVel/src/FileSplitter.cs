@@ -2,6 +2,7 @@ namespace quaviVel
 {
 	using System;
 	using System.IO;
+	using System.Linq;
 
 	/// <summary>
 	/// Splits a file into numbered ".pie" pieces and rebuilds it from them. Piece 0 starts with a
@@ -22,6 +23,8 @@ namespace quaviVel
 		/// </summary>
 		public int splitFile(string strSrcFileName, string strTgtFileName, long lSplitSize)
 		{
+			System.IO.FileStream fs = null;
+			FileStream chunkFs = null;
 			try
 			{
 				//1) split the file
@@ -54,7 +57,14 @@ namespace quaviVel
 					loopTimes--;
 				}
 
-				System.IO.FileStream fs = new	FileStream(strSrcFileName,FileMode.Open,FileAccess.Read);
+				// Serials are four digits, so a file takes at most 9999 pieces.
+				if (loopTimes > 9999)
+				{
+					strErrorMessage = " Too many pieces: " + loopTimes;
+					return -1;
+				}
+
+				fs = new	FileStream(strSrcFileName,FileMode.Open,FileAccess.Read);
 				System.IO.BinaryReader br = new BinaryReader(fs);
 
 				string extendNameChar = "";
@@ -77,7 +87,7 @@ namespace quaviVel
 					string  sSerial =  i.ToString().PadLeft(4, '0');
 					
 					string strChunkName = strTgtFileName + "_" + sSerial + ".pie";
-					FileStream chunkFs = new FileStream(strChunkName,FileMode.Create,FileAccess.Write);
+					chunkFs = new FileStream(strChunkName,FileMode.Create,FileAccess.Write);
 					BinaryWriter chunkBw = new BinaryWriter(chunkFs);
 
 					if (i ==0) 
@@ -89,9 +99,15 @@ namespace quaviVel
 						int rdm = rd.Next(1, fi1.Name.Length - 1);
 						extendNameChar =  fi1.Name.Substring(rdm, 1);
 
-						// The marker char must be neither whitespace nor a dot.
-						while ((extendNameChar.Trim().Length == 0) || (extendNameChar == ".")) 
+						// The marker char must be neither whitespace nor a dot, and must encode to one
+						// byte. A name with no such char between its first and last char takes "_".
+						while ((extendNameChar.Trim().Length == 0) || (extendNameChar == ".") || (extendNameChar[0] > 127)) 
 						{
+							if (!fi1.Name.Substring(1, fi1.Name.Length - 2).Any(c => !Char.IsWhiteSpace(c) && c != '.' && c <= 127))
+							{
+								extendNameChar = "_";
+								break;
+							}
 							rdm = rd.Next(1, fi1.Name.Length - 1);
 							extendNameChar =  fi1.Name.Substring(rdm, 1);
 						}
@@ -152,6 +168,8 @@ namespace quaviVel
 			catch (System.Exception e)
 			{
 				strErrorMessage = e.Message;
+				if (chunkFs != null) chunkFs.Close();
+				if (fs != null) fs.Close();
 				return -1;
 			}
 		}
@@ -209,6 +227,7 @@ namespace quaviVel
 					|| (charHeader[2] != charHeader[3]))
 				{
 					strErrorMessage = " Invalid Lead File Header: " + strHeadExtend;
+					br.Close();
 					return false;
 				}
 
@@ -220,6 +239,7 @@ namespace quaviVel
 				catch (System.Exception)
 				{
 					strErrorMessage = " Invalid File Size: " + strFileSize;
+					br.Close();
 					return false;
 				}
 
@@ -231,12 +251,14 @@ namespace quaviVel
 				catch (System.Exception)
 				{
 					strErrorMessage = " Invalid loop Time: " + strChunckesTimes;
+					br.Close();
 					return false;
 				}
 				
 				//Verify the pieces exists
 				if (!checkPieces(strSrcRootFileName, iChuncksNum))
 				{
+					br.Close();
 					return false;
 				}
 
@@ -256,6 +278,7 @@ namespace quaviVel
 					|| !Path.GetFullPath(strFlagFileName).StartsWith(Path.GetFullPath(strTgtFilePath), StringComparison.OrdinalIgnoreCase))
 				{
 					strErrorMessage = " Invalid File Name: " + strFileName;
+					br.Close();
 					return false;
 				}
 
@@ -314,12 +337,16 @@ namespace quaviVel
 						if (iSerial != i) 
 						{
 							strErrorMessage = " Invalid serial number: " + strSerial;
+							br.Close();
+							bw.Close();
 							return false;
 						}
 					}
 					catch (System.Exception)
 					{
 						strErrorMessage = " Invalid serial number: " + strSerial;
+						br.Close();
+						bw.Close();
 						return false;
 					}
 
@@ -339,6 +366,8 @@ namespace quaviVel
 					if (strEnd != strSerial) 
 					{
 						strErrorMessage = " Invalid file end: " + strEnd;
+						br.Close();
+						bw.Close();
 						return false;
 					}
 
@@ -423,6 +452,7 @@ namespace quaviVel
 					|| (charHeader[2] != charHeader[3]))
 				{
 					strErrorMessage = " Invalid Lead File Header: " + strHeadExtend;
+					br.Close();
 					return -1;
 				}
 
@@ -434,6 +464,7 @@ namespace quaviVel
 				catch (System.Exception)
 				{
 					strErrorMessage = " Invalid File Size: " + strFileSize;
+					br.Close();
 					return -1;
 				}
 
@@ -445,6 +476,7 @@ namespace quaviVel
 				catch (System.Exception)
 				{
 					strErrorMessage = " Invalid loop Time: " + strChunckesTimes;
+					br.Close();
 					return -1;
 				}
 
@@ -520,6 +552,7 @@ namespace quaviVel
 				catch (System.Exception)
 				{
 					strErrorMessage = " Invalid serial number: " + strSerial;
+					br.Close();
 					return false;
 				}
 
@@ -537,6 +570,7 @@ namespace quaviVel
 				if (strEnd.Substring(4,3) != strSerial) 
 				{
 					strErrorMessage = " Invalid file end: " + strEnd;
+					br.Close();
 					return false;
 				}
 

@@ -120,8 +120,12 @@ namespace quaviVel
 				this.tmrFlash.Enabled = true;
 				Cursor = Cursors.WaitCursor;
 			}
-			catch (Exception) 
+			catch (Exception ex) 
 			{
+				// Without the explorer there is nothing to show: the error is told and the
+				// program ends.
+				MessageBox.Show(ex.Message);
+				Application.Exit();
 			}
 			
 		}
@@ -147,8 +151,11 @@ namespace quaviVel
 				this.Opacity = m_intOpacityIndex * 0.01;
 				m_intOpacityIndex++;
 			}
-			catch (Exception) 
+			catch (Exception ex) 
 			{
+				this.tmrFlash.Enabled = false;
+				MessageBox.Show(ex.Message);
+				Application.Exit();
 			}
 		}
 

@@ -509,8 +509,13 @@ namespace quaviVel
 					return(false);
 				}
 			}
-			catch(Exception)
+			catch(Exception err)
 			{
+				// The cause is logged and handed on as the reply's ErrorMessage.
+				m_poErrLog.logError("LoginToSP!checkAccountLogin", err);
+				XmlDocument xmlReply = new XmlDocument();
+				xmlReply.AppendChild(xmlReply.CreateElement("Reply")).AppendChild(xmlReply.CreateElement("ErrorMessage")).InnerText = err.Message;
+				strReturn = xmlReply.OuterXml;
 				return(false);
 			}
 		}

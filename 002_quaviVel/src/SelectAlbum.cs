@@ -311,7 +311,7 @@ namespace quaviVel
             }
 
             // The text may be a listed album or a new name typed by the user.
-            SelectedAlbumname = cboAlbumName.Text;
+            SelectedAlbumname = strSelectedAlbumname;
 			// Setting DialogResult closes the modal dialog, and ShowDialog returns OK.
 			this.DialogResult = System.Windows.Forms.DialogResult.OK;
 		}

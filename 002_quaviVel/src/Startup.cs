@@ -437,16 +437,16 @@ namespace quaviVel
 					
 					// File names are read only when the dialog returns OK; Cancel or the close box
 					// goes straight to resetting the cursor.
-					poexplorer.getFileNames();
 					this.Cursor = Cursors.WaitCursor;
+					poexplorer.getFileNames();
 					this.Refresh();					
 					
 				}
 				this.Cursor = Cursors.Default;
 			}
-			catch(Exception)
+			catch(Exception ex_)
 			{
-				
+				m_poErrLog.logError("Startup!addImage", ex_);
 			}
 		}
 		#endregion

@@ -337,7 +337,7 @@ namespace quaviVel
 	public struct SHFILEINFO
 	{
 		public IntPtr hIcon;
-		public IntPtr iIcon;
+		public int iIcon;
 		public uint dwAttributes;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst=260)]
 		public string szDisplayName;

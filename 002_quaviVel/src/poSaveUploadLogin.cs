@@ -35,9 +35,10 @@ namespace quaviVel
 		/// <returns>The value in the registry entry</returns>
 		private  string readKey(string strKeyname)
 		{
+			RegistryKey rk = null;
 			try
 			{
-				RegistryKey rk = Registry.LocalMachine.OpenSubKey(m_KeyPath);
+				rk = Registry.LocalMachine.OpenSubKey(m_KeyPath);
 				if (rk == null||rk.ValueCount==0)
                     return "";
 				string str = (string)rk.GetValue(strKeyname);
@@ -49,6 +50,11 @@ namespace quaviVel
 			catch(Exception)
 			{
 				return "";
+			}
+			finally
+			{
+				if (rk != null)
+					rk.Close();
 			}
 		}
 

@@ -551,7 +551,8 @@ namespace quaviVel
 		{
 			string strThisFunctionName = "spu_poExplorer!openFolderForImageThread";
 			try{
-				string strAddress = tvw.SelectedNode.Tag.ToString();
+				// The tree is read on the form's thread.
+				string strAddress = (string)Invoke(new Func<string>(() => tvw.SelectedNode.Tag.ToString()));
 				OpenFolderForImages(spu_polstvw1,strAddress);
 			}
 			catch(Exception Exc)
@@ -640,6 +641,7 @@ namespace quaviVel
                     }
                     
                     tn.Expand();
+                    fsKey.Close();
                 }   // if 1
 
                 TreeNode mycomputer = new TreeNode("Local Computer", 0, 0);
@@ -674,17 +676,24 @@ namespace quaviVel
 				if(pNode.Tag.ToString() != "Local Computer"){
 
 					// The Desktop node is never cleared, because ShowDrives hangs "My Documents"
-					// and "Local Computer" under it. Clearing it would drop those two nodes.
+					// and "Local Computer" under it. Clearing it would drop those two nodes, so
+					// only its folder nodes are taken out.
 					if(pNode.Text != "Desktop")
 						pNode.Nodes.Clear();
+					else
+						for (int n = pNode.Nodes.Count - 1; n >= 0; n--)
+							if (pNode.Nodes[n].ImageIndex == 6)
+								pNode.Nodes.RemoveAt(n);
 
 					string strPath = pNode.Tag.ToString();
 					DirectoryInfo dir = new DirectoryInfo(strPath);
 
 					DirectoryInfo[] subDirectories = dir.GetDirectories();
+					// The folders come first, before any nodes the Desktop keeps.
+					int iFolder = 0;
 					foreach (DirectoryInfo i in subDirectories)
 					{
-						TreeNode tnode = pNode.Nodes.Add(i.Name);
+						TreeNode tnode = pNode.Nodes.Insert(iFolder++, i.Name);
 						// A child's path is built from its parent's Tag. For example,
 						// "D:\Data\Desktop" plus "Trips" gives "D:\Data\Desktop\Trips".
 						tnode.Tag = Path.Combine(pNode.Tag.ToString(), i.Name);
@@ -719,6 +728,12 @@ namespace quaviVel
 		{
 			string strThisFunctionName = "spu_poExplorer!OpenFolderForImages";
 			try{	
+				// The loader threads call this; the controls are set on the form's own thread.
+				if (InvokeRequired)
+				{
+					Invoke(new MethodInvoker(delegate { OpenFolderForImages(spu_polstvw1, address); }));
+					return;
+				}
 				// The wait cursor set here is cleared by the browse events once the image count
 				// equals the total.
 				this.Cursor = Cursors.WaitCursor;
@@ -875,7 +890,7 @@ namespace quaviVel
 				strAlbumName =  strAlbumName.Replace( "|", "");			
 
 				string strLineBuff="";
-				string strUploadQueuePath = Application.StartupPath.ToString() + ".uploadqueue.txt";					
+				string strUploadQueuePath = Application.StartupPath.ToString() + "\\.uploadqueue.txt";					
 				// AppendText creates the file if needed and keeps any entries already in it.
 				sw = File.AppendText(strUploadQueuePath);
 				for(int i = 0; i < m_arrFileNames.Length;i++)
@@ -888,7 +903,7 @@ namespace quaviVel
 				}
 
 			}catch(Exception){
-		   				
+				MessageBox.Show("There is error to add images to the upload queue. Please review the images in the upload queue.");
 			}
 			finally
 			{
@@ -930,6 +945,12 @@ namespace quaviVel
 		{
 			string strThisFunctionName = "spu_poExplorer!spu_polstvw1_BrowseStatusEvent";
 			try{
+				// The list raises this on its loader thread.
+				if (InvokeRequired)
+				{
+					Invoke(new spu_polstvw.BrowseStatusEventHandler(spu_polstvw1_BrowseStatusEvent), new object[] { intImageCount, intTotalCount });
+					return;
+				}
 				// Maximum is set before Value so that Value stays inside the bar's range.
 				pgrLoadImage.Maximum = intTotalCount;
 				pgrLoadImage.Value = intImageCount;
@@ -951,6 +972,11 @@ namespace quaviVel
 		{			
 			string strThisFunctionName = "spu_poExplorer!spu_polstvw1_BrowseImageDoneEvent";
 			try{
+				if (InvokeRequired)
+				{
+					Invoke(new spu_polstvw.BrowseImageDoneEventHandler(spu_polstvw1_BrowseImageDoneEvent), new object[] { intImageCount, intTotalCount });
+					return;
+				}
 				// This is the same completion check as the status event, for the done
 				// notification.
 				if( intImageCount == intTotalCount){
@@ -1027,9 +1053,10 @@ namespace quaviVel
                     m_uploadqueueview.Dispose();
                 }
             }
-            catch (Exception)
+            catch (Exception Exc)
             {
-
+                this.Visible = true;
+                m_poErrLog.logError("spu_poExplorer!poUploadQueue_Click", Exc);
             }
         }
 
