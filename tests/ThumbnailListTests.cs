@@ -178,4 +178,28 @@ public class ThumbnailListTests
             Assert.Equal(count, Tiles(list).Length);
         }
     }
+
+    [Fact]
+    public void RowsFollowTheListsWidth()
+    {
+        string dir = NewFolder();
+        for (int i = 0; i < 4; i++)
+            NewImage(dir, "p" + i + ".png", 8, 8);
+        using (Form form = new Form())
+        {
+            // At its starting size of 416, which raises no Resize, a row holds two thumbnails.
+            spu_polstvw list = new spu_polstvw();
+            form.Controls.Add(list);
+            form.Show();
+            bool done = false;
+            list.BrowseImageDoneEvent += (c, t) => { done = true; };
+            list.addImagesByFolder(dir);
+            Pump(() => done);
+            Assert.Equal(new[] { new Point(5, 5), new Point(144, 5), new Point(5, 144), new Point(144, 144) }, Tiles(list).Select(t => t.Location));
+
+            // Narrower than one thumbnail, each thumbnail takes a row of its own.
+            list.Width = 120;
+            Assert.Equal(new[] { new Point(5, 5), new Point(5, 144), new Point(5, 283), new Point(5, 422) }, Tiles(list).Select(t => t.Location));
+        }
+    }
 }

@@ -29,6 +29,8 @@ namespace ralleZa
         {
             // This call is required by the Windows.Forms Designer.
             InitializeComponent();
+            // The layout for the starting size, which raises no Resize.
+            spu_polstvw_Resize(this, EventArgs.Empty);
 
             // Painting in WM_PAINT into a double buffer cuts flicker while thumbnails are added
             // one at a time.
@@ -309,8 +311,7 @@ namespace ralleZa
                 TNView.loadImage(strImagePath);
 
                 // Thumbnails fill rows left to right. A row holds m_iImageCountPerRow thumbnails,
-                // and that value is set only in the Resize handler. If it is 0, this modulo
-                // throws; the catch below logs it and no thumbnail is added.
+                // at least one, and that value is set only in the Resize handler.
                 if (m_lngTNCount % m_iImageCountPerRow == 0)
                 {
                     panelLocation.X = m_iPicPadding;
@@ -496,7 +497,10 @@ namespace ralleZa
                     {
                         // Abort raises ThreadAbortException inside the loader. The loader's catch
                         // logs it and still raises BrowseImageDoneEvent, on the loader thread,
-                        // before the abort ends the thread.
+                        // before the abort ends the thread. A suspended loader is resumed first, as
+                        // it can't be aborted.
+                        if ((this.oThread.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
+                            this.oThread.Resume();
                         this.oThread.Abort();
                     }
                 }
@@ -961,16 +965,23 @@ namespace ralleZa
             try
             {
                 // The panel starts 30 pixels down, leaving room for the select-all box above it,
-                // and it spans the control's full width.
+                // and it spans the control's full width and the rest of its height.
                 this.pnlListView.Top = 30;
                 this.pnlListView.Left = 0;
 
-                this.pnlListView.Height = this.Height;
+                this.pnlListView.Height = this.Height - 30;
                 this.pnlListView.Width = this.Width;
 
                 // Example: a panel width of 416 gives (416 - 5) / (134 + 5) = 411 / 139 = 2 per
-                // row. Any width under 144 gives 0.
-                m_iImageCountPerRow = (pnlListView.Width - m_iPicPadding) / (m_iFixedTNWidth + m_iPicPadding);
+                // row. Any width under 144 gives 1.
+                m_iImageCountPerRow = Math.Max(1, (pnlListView.Width - m_iPicPadding) / (m_iFixedTNWidth + m_iPicPadding));
+
+                // The thumbnails already added move to their places in rows of the new count.
+                for (int i = 0; i < pnlListView.Controls.Count; i++)
+                {
+                    pnlListView.Controls[i].Location = new Point(pnlListView.AutoScrollPosition.X + m_iPicPadding + i % m_iImageCountPerRow * (m_iFixedTNWidth + m_iPicPadding),
+                        pnlListView.AutoScrollPosition.Y + m_iPicPadding + i / m_iImageCountPerRow * (m_iFixedTNHeight + m_iPicPadding));
+                }
             }
             catch (Exception excep)
             {

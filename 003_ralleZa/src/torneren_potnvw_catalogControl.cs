@@ -199,10 +199,14 @@ namespace ralleZa
 		{
 			m_bShowTitle = bShowTitle;
 			m_strTitle = strTitle;
+			// A shown title takes back the designer's height of 16.
 			if (m_bShowTitle==false)
 				lblThumbTitle.Height = 0;
 			else
+			{
+				lblThumbTitle.Height = 16;
 				lblThumbTitle.Text = m_strTitle;
+			}
 		}
 
 		public void showImagename(bool bShowImagename, string strImagename)
@@ -220,12 +224,14 @@ namespace ralleZa
 					lblImageName.Height = 0;
 				else
 				{
-					// Names longer than 20 characters show their first 17 characters plus three
-					// dots. The tooltips below keep the full name.
-					if (m_strImageName.Length > MAXFILENAMETOSHOW)
-						lblImageName.Text = m_strImageName.Substring(0,17)+"...";
+					// A shown name takes back the designer's height of 16. Names longer than 20
+					// characters show their first 17 characters plus three dots. The tooltips
+					// below keep the full name.
+					lblImageName.Height = 16;
+					if (m_strShortImageName.Length > MAXFILENAMETOSHOW)
+						lblImageName.Text = m_strShortImageName.Substring(0,17)+"...";
 					else
-						lblImageName.Text = m_strImageName;
+						lblImageName.Text = m_strShortImageName;
 					toolTip1.SetToolTip(lblImageName,m_strImageName);
 					toolTip1.SetToolTip(pbxThumbnail,m_strImageName);
 				}
@@ -294,6 +300,8 @@ namespace ralleZa
 				// pixel highlight border does not draw over the label.
 				Rectangle rect = new Rectangle(m_intLeft,m_intTop,m_intWidth,m_intHeight-lblImageName.Height - borderLineWidth);
 				g.DrawRectangle(borderPen,rect);
+				borderPen.Dispose();
+				g.Dispose();
 			}
 			catch (Exception e)
 			{
@@ -477,6 +485,8 @@ namespace ralleZa
 		private void refreshLTImage()
 		{
 			string strThisFunctionName = "torneren_potnvw!refreshLTImage";
+			System.IO.FileStream fsImage = null;
+			System.Drawing.Bitmap objBitmap = null;
 
 			try
 			{
@@ -491,7 +501,6 @@ namespace ralleZa
 				string strFileType  = getFileNameExt(m_strImagePath);
 
 				strFileType = strFileType.ToUpper();
-				System.Drawing.Bitmap objBitmap;
 
 				// Any other extension leaves the picture box empty, with the layout already reset
 				// above.
@@ -517,7 +526,7 @@ namespace ralleZa
 
 				System.Drawing.Image.GetThumbnailImageAbort callb =new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback);
 
-				System.IO.FileStream fsImage = new System.IO.FileStream(m_strImagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+				fsImage = new System.IO.FileStream(m_strImagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 				objBitmap=new Bitmap(fsImage);
 
 				// Aspect ratios are height over width. If the image is relatively taller than the
@@ -553,6 +562,9 @@ namespace ralleZa
 				pbxThumbnail.Height = newH;
 				pbxThumbnail.Width = newW;
 				pbxThumbnail.SizeMode = PictureBoxSizeMode.StretchImage;
+				// A thumbnail from an earlier load is replaced, so it is disposed.
+				if (pbxThumbnail.Image != null)
+					pbxThumbnail.Image.Dispose();
 				pbxThumbnail.Image = objBitmap.GetThumbnailImage(newW,newH,callb,(IntPtr)0);
 				pbxThumbnail.Top += deltaT;
 				pbxThumbnail.Left += deltaL;
@@ -565,6 +577,10 @@ namespace ralleZa
 			catch (Exception e)
 			{
 				m_poErrLog.logError(strThisFunctionName,e);
+				if (objBitmap != null)
+					objBitmap.Dispose();
+				if (fsImage != null)
+					fsImage.Close();
 			}
 		}
 
