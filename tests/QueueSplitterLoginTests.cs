@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Threading.Tasks;
+using System.Threading;
 using Microsoft.Win32;
 using quaviVel;
 using Xunit;
@@ -87,9 +87,11 @@ public class QueueSplitterLoginTests
             string source = Path.Combine(ThumbnailListTests.NewFolder(), name);
             File.WriteAllBytes(source, data);
             root = Path.Combine(ThumbnailListTests.NewFolder(), name);
-            Task<int> split = Task.Run(() => splitter.splitFile(source, root, 1000));
-            Assert.True(split.Wait(10000), name);
-            Assert.Equal(3, split.Result);
+            int pieces = 0;
+            Thread split = new Thread(() => pieces = splitter.splitFile(source, root, 1000)) { IsBackground = true };
+            split.Start();
+            Assert.True(split.Join(10000), name);
+            Assert.Equal(3, pieces);
             Assert.True(splitter.concatFile(root, target), splitter.strErrorMessage);
             Assert.Equal(data, File.ReadAllBytes(Path.Combine(target, name)));
         }
