@@ -151,8 +151,8 @@ public class QuaviVelTests : IClassFixture<AlbumService>, IDisposable
         string desktop = ThumbnailListTests.NewFolder(), pics = Path.Combine(desktop, "pics");
         Directory.CreateDirectory(pics);
         Directory.CreateDirectory(Path.Combine(desktop, "other"));
-        ThumbnailListTests.NewImage(pics, "a.png", 40, 20);
-        ThumbnailListTests.NewImage(pics, "b.jpg", 20, 40);
+        for (int i = 0; i < 20; i++)
+            ThumbnailListTests.NewImage(pics, "p" + i.ToString("00") + ".png", 8, 8);
         Directory.CreateDirectory(service.Album("Trip"));
         string queueFile = Path.Combine(Application.StartupPath, ".uploadqueue.txt");
         RegistryKey kept = Registry.CurrentUser.OpenSubKey(ShellFolders);
@@ -180,10 +180,13 @@ public class QuaviVelTests : IClassFixture<AlbumService>, IDisposable
 
                 Click(tree);
                 tree.SelectedNode = desktopNode.Nodes.Cast<TreeNode>().First(n => n.Text == "pics");
+                // Adding with nothing selected pauses the loading only while it is told.
+                ThumbnailListTests.Pump(() => list.Controls.OfType<Panel>().First().Controls.Count > 0);
+                Click(explorer.Controls.Find("btnOK", true)[0]);
                 ThumbnailListTests.Pump(() => status.Text.StartsWith("Done."));
                 Assert.StartsWith("Done.", status.Text);
                 list.selectAllImages();
-                Assert.Equal(2, list.getFileNames().Length);
+                Assert.Equal(20, list.getFileNames().Length);
 
                 // Expanding the Desktop again reads its folders once more, in place of the old ones.
                 desktopNode.Collapse();
@@ -193,14 +196,14 @@ public class QuaviVelTests : IClassFixture<AlbumService>, IDisposable
                 // The album choice is closed, so nothing is queued yet; the selection is kept.
                 Click(explorer.Controls.Find("btnOK", true)[0]);
                 explorer.saveUploadQueue("Trip");
-                Assert.Equal(new[] { "Trip|" + pics + "\\a.png", "Trip|" + pics + "\\b.jpg" }, File.ReadAllLines(queueFile).OrderBy(l => l));
+                Assert.Equal(Enumerable.Range(0, 20).Select(i => "Trip|" + pics + "\\p" + i.ToString("00") + ".png"), File.ReadAllLines(queueFile).OrderBy(l => l));
 
                 // A queue that can't be written is told.
                 File.Delete(queueFile);
                 Directory.CreateDirectory(queueFile);
                 explorer.saveUploadQueue("Trip");
-                ThumbnailListTests.Pump(() => dialogs.Count == 2, 2);
-                Assert.Equal(new[] { "Select Album", "" }, dialogs);
+                ThumbnailListTests.Pump(() => dialogs.Count == 3, 2);
+                Assert.Equal(new[] { "", "Select Album", "" }, dialogs);
             }
         }
         finally

@@ -843,6 +843,11 @@ namespace quaviVel
 				m_poErrLog.logError(strThisFunctionName,Exc);
 				this.Cursor = Cursors.Default;
 			}
+			finally
+			{
+				// The paused loader goes on, whichever way the add ended.
+				resumeAddImageThread();
+			}
 		}
         			
 		private void clickExitButton()
