@@ -6,7 +6,7 @@ set -u
 cd "$(dirname "$0")"
 program=${1:-runUploader}
 export MONO_IOMAP=all
-for project in 001_runUploader/runUploader.csproj 002_quaviVel/quaviVel.csproj stubs/spuploaderws/spuploaderws.csproj; do
+for project in runUploader/runUploader.csproj quaviVel/quaviVel.csproj stubs/spuploaderws/spuploaderws.csproj; do
     dotnet build -nologo -v q "$project" >/dev/null || exit 1
 done
 
