@@ -156,7 +156,7 @@ namespace ralleZa
 			this.pbxThumbnail.DoubleClick += new System.EventHandler(this.pbxThumbnail_DoubleClick);
 			this.pbxThumbnail.MouseLeave += new System.EventHandler(this.pbxThumbnail_MouseLeave);
 			// 
-			// torneren_potnvw
+			// spu_potnvw
 			// 
 			this.Controls.Add(this.pbxThumbnail);
 			this.Controls.Add(this.lblImageName);
@@ -164,14 +164,14 @@ namespace ralleZa
 			this.Cursor = System.Windows.Forms.Cursors.Hand;
 			this.Name = "potnvw";
 			this.Size = new System.Drawing.Size(280, 248);
-			this.Click += new System.EventHandler(this.torneren_potnvw_Click);
-			this.Resize += new System.EventHandler(this.torneren_potnvw_Resize);
-			this.Load += new System.EventHandler(this.torneren_potnvw_Load);
-			this.Enter += new System.EventHandler(this.torneren_potnvw_Enter);
-			this.Paint += new System.Windows.Forms.PaintEventHandler(this.torneren_potnvw_Paint);
-			this.MouseEnter += new System.EventHandler(this.torneren_potnvw_MouseEnter);
-			this.DoubleClick += new System.EventHandler(this.torneren_potnvw_DoubleClick);
-			this.MouseLeave += new System.EventHandler(this.torneren_potnvw_MouseLeave);
+			this.Click += new System.EventHandler(this.spu_potnvw_Click);
+			this.Resize += new System.EventHandler(this.spu_potnvw_Resize);
+			this.Load += new System.EventHandler(this.spu_potnvw_Load);
+			this.Enter += new System.EventHandler(this.spu_potnvw_Enter);
+			this.Paint += new System.Windows.Forms.PaintEventHandler(this.spu_potnvw_Paint);
+			this.MouseEnter += new System.EventHandler(this.spu_potnvw_MouseEnter);
+			this.DoubleClick += new System.EventHandler(this.spu_potnvw_DoubleClick);
+			this.MouseLeave += new System.EventHandler(this.spu_potnvw_MouseLeave);
 			this.ResumeLayout(false);
 
 		}
@@ -211,7 +211,7 @@ namespace ralleZa
 
 		public void showImagename(bool bShowImagename, string strImagename)
 		{
-			string strThisFunctionName = "torneren_potnvw!showImagename";
+			string strThisFunctionName = "spu_potnvw!showImagename";
 			try 
 			{
 				m_bShowImageName = bShowImagename;
@@ -244,7 +244,7 @@ namespace ralleZa
 		}
 		private string getFileNameWithoutPath(string sFile)
 		{
-			string strThisFunctionName = "torneren_potnvw!getFileNameWithoutPath";
+			string strThisFunctionName = "spu_potnvw!getFileNameWithoutPath";
 
 			try 
 			{
@@ -268,7 +268,7 @@ namespace ralleZa
 
 		protected void DrawRectangle()
 		{
-			string strThisFunctionName = "torneren_potnvw!DrawRectangle";
+			string strThisFunctionName = "spu_potnvw!DrawRectangle";
 
 			try
 			{
@@ -317,7 +317,7 @@ namespace ralleZa
 
 		#endregion
 
-		private void torneren_potnvw_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		private void spu_potnvw_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
 			DrawRectangle();
 		}
@@ -364,7 +364,7 @@ namespace ralleZa
 		}
 		#endregion
 
-		private void torneren_potnvw_Resize(object sender, System.EventArgs e)
+		private void spu_potnvw_Resize(object sender, System.EventArgs e)
 		{
 			// The border dimensions must be recalculated before layout and repaint, because
 			// DrawRectangle reads them.
@@ -375,7 +375,7 @@ namespace ralleZa
 
 		private void resizeControl()
 		{
-			string strThisFunctionName = "torneren_potnvw!resizeControl";
+			string strThisFunctionName = "spu_potnvw!resizeControl";
 
 			try
 			{
@@ -408,19 +408,19 @@ namespace ralleZa
 			}
 
 		}
-		private void torneren_potnvw_Load(object sender, System.EventArgs e)
+		private void spu_potnvw_Load(object sender, System.EventArgs e)
 		{
 			m_bSelected = false;		
 		}
 
-		private void torneren_potnvw_Enter(object sender, System.EventArgs e)
+		private void spu_potnvw_Enter(object sender, System.EventArgs e)
 		{
 		
 		}
 
 		public void selectThisControl()
 		{
-			string strThisFunctionName = "torneren_potnvw!resizeControl";
+			string strThisFunctionName = "spu_potnvw!resizeControl";
 
 			try 
 			{
@@ -447,7 +447,7 @@ namespace ralleZa
 			}
 		}
 
-		private void torneren_potnvw_Click(object sender, System.EventArgs e)
+		private void spu_potnvw_Click(object sender, System.EventArgs e)
 		{
 			selectThisControl();
 		}
@@ -469,7 +469,7 @@ namespace ralleZa
 
 		public void loadImage(string strImagePath)
 		{
-			string strThisFunctionName = "torneren_potnvw!loadImage";
+			string strThisFunctionName = "spu_potnvw!loadImage";
 
 			try
 			{
@@ -484,7 +484,7 @@ namespace ralleZa
 
 		private void refreshLTImage()
 		{
-			string strThisFunctionName = "torneren_potnvw!refreshLTImage";
+			string strThisFunctionName = "spu_potnvw!refreshLTImage";
 			System.IO.FileStream fsImage = null;
 			System.Drawing.Bitmap objBitmap = null;
 
@@ -586,7 +586,7 @@ namespace ralleZa
 
 		private Bitmap loadStampImage(string strImageFilename)
 		{
-			string strThisFunctionName = "torneren_potnvw!loadStampImage";
+			string strThisFunctionName = "spu_potnvw!loadStampImage";
 
 			string strExt = getFileNameExt(strImageFilename);
 
@@ -627,7 +627,7 @@ namespace ralleZa
 
 		private Bitmap loadGIFThumbnailImage(string strImageFilename)
 		{
-			string strThisFunctionName = "torneren_potnvw!loadGIFThumbnailImage";
+			string strThisFunctionName = "spu_potnvw!loadGIFThumbnailImage";
 
 			string strExt = getFileNameExt(strImageFilename);
 
@@ -648,7 +648,7 @@ namespace ralleZa
 
 		private string getFileNameExt(string strFileName)
 		{
-			string strThisFunctionName = "torneren_potnvw!loadGIFThumbnailImage";
+			string strThisFunctionName = "spu_potnvw!loadGIFThumbnailImage";
 
 			try
 			{
@@ -695,7 +695,7 @@ namespace ralleZa
 
 		}
 
-		private void torneren_potnvw_DoubleClick(object sender, System.EventArgs e)
+		private void spu_potnvw_DoubleClick(object sender, System.EventArgs e)
 		{
 			doubleClickImage();
 		}
@@ -759,7 +759,7 @@ namespace ralleZa
 			}
 		}
 
-		private void torneren_potnvw_MouseEnter(object sender, System.EventArgs e)
+		private void spu_potnvw_MouseEnter(object sender, System.EventArgs e)
 		{
 			if (m_bSelected == true)
 				return;
@@ -769,7 +769,7 @@ namespace ralleZa
 			}
 		}
 
-		private void torneren_potnvw_MouseLeave(object sender, System.EventArgs e)
+		private void spu_potnvw_MouseLeave(object sender, System.EventArgs e)
 		{
 			if (m_bSelected ==true)
 				return;
