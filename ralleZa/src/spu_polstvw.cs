@@ -125,7 +125,7 @@ namespace ralleZa
         /// This is the number of thumbnails added, which is also the panel index the next thumbnail
         /// will take.
         /// </summary>
-        private int m_lngTNCount;
+        private int m_iTNCount;
 
         private string m_strFolderPath;
         private string[] m_arrFolderArrayPath;
@@ -282,14 +282,10 @@ namespace ralleZa
                 spu_potnvw TNView = new spu_potnvw();
 
                 Point panelLocation = new Point();
-                int iPanelHeight;
 
                 //Add Event Function
                 TNView.OnImageClicked += new spu_potnvw.imageClicked(this.OnImageClicked);
                 TNView.OnImageDoubleClicked += new spu_potnvw.imageDoubleClicked(this.OnImageDoubleClicked);
-
-                //Set the panel height
-                iPanelHeight = pnlListView.Height - m_iPicPadding * 2 - m_iScrollBarHeight;
 
                 //Set the images
                 TNView.showTitle(false, "");
@@ -312,18 +308,18 @@ namespace ralleZa
 
                 // Thumbnails fill rows left to right. A row holds m_iImageCountPerRow thumbnails,
                 // at least one, and that value is set only in the Resize handler.
-                if (m_lngTNCount % m_iImageCountPerRow == 0)
+                if (m_iTNCount % m_iImageCountPerRow == 0)
                 {
                     panelLocation.X = m_iPicPadding;
                 }
                 else
                 {
                     // The new thumbnail sits right of the previous one. This reads
-                    // pnlListView.Controls by m_lngTNCount, so it relies on the panel holding only
+                    // pnlListView.Controls by m_iTNCount, so it relies on the panel holding only
                     // thumbnails, added in this order.
-                    panelLocation.X = pnlListView.Controls[(int)m_lngTNCount - 1].Left + m_iFixedTNWidth + m_iPicPadding;
+                    panelLocation.X = pnlListView.Controls[m_iTNCount - 1].Left + m_iFixedTNWidth + m_iPicPadding;
                 }
-                if (m_lngTNCount < m_iImageCountPerRow)
+                if (m_iTNCount < m_iImageCountPerRow)
                 {
                     panelLocation.Y = m_iPicPadding;
                 }
@@ -331,13 +327,13 @@ namespace ralleZa
                 {
                     // The new thumbnail goes below the one a full row earlier. Example with three
                     // per row: thumbnail 3 takes its Top from thumbnail 0, 5 + 134 + 5 = 144.
-                    panelLocation.Y = pnlListView.Controls[(int)m_lngTNCount - (int)m_iImageCountPerRow].Top + m_iFixedTNHeight + m_iPicPadding;
+                    panelLocation.Y = pnlListView.Controls[m_iTNCount - m_iImageCountPerRow].Top + m_iFixedTNHeight + m_iPicPadding;
                 }
 
                 //Add into panel
                 addControl(pnlListView, TNView, panelLocation, new Size(TNView.Width, TNView.Height), "ID:", 0, "test1");
 
-                this.m_lngTNCount++;
+                this.m_iTNCount++;
 
                 #region Show Select all button
                 // If there is at least one image, we need to show the option for select all
@@ -805,8 +801,8 @@ namespace ralleZa
                 {
                     // A child node without a Name or ImageFile attribute throws here. The catch
                     // then ends the whole list, and this loader raises no status or done events.
-                    sName = this.m_elemPageStyles.ChildNodes.Item(i).Attributes["Name"].Value.ToString();
-                    sUrl = this.m_elemPageStyles.ChildNodes.Item(i).Attributes["ImageFile"].Value.ToString();
+                    sName = this.m_elemPageStyles.ChildNodes.Item(i).Attributes["Name"].Value;
+                    sUrl = this.m_elemPageStyles.ChildNodes.Item(i).Attributes["ImageFile"].Value;
 
                     if (sUrl == "")
                     {
@@ -846,7 +842,7 @@ namespace ralleZa
                 // Resetting the count together with clearing the panel makes the next thumbnail
                 // start again at the top left. The layout indexes into the panel by that count.
                 pnlListView.Controls.Clear();
-                m_lngTNCount = 0;
+                m_iTNCount = 0;
                 // -1 means no thumbnail has focus.
                 m_iCurrentFocusedTNIndex = -1;
 
@@ -991,7 +987,7 @@ namespace ralleZa
 
         private void spu_polstvw_Load(object sender, System.EventArgs e)
         {
-            this.m_lngTNCount = 0;
+            this.m_iTNCount = 0;
             // Loading starts with no thumbnails and no focused thumbnail.
             this.m_iCurrentFocusedTNIndex = -1; //First Image
         }
@@ -1007,7 +1003,6 @@ namespace ralleZa
 
             try
             {
-                int iPrevFocusedTN = m_iCurrentFocusedTNIndex;
                 // The tag is set from the panel's control count in addControl. Any other tag value
                 // makes int.Parse throw, and the error is only logged.
                 this.m_iCurrentFocusedTNIndex = int.Parse(((spu_potnvw)sender).Tag.ToString());
