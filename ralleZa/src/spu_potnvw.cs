@@ -588,8 +588,6 @@ namespace ralleZa
 		{
 			string strThisFunctionName = "spu_potnvw!loadStampImage";
 
-			string strExt = getFileNameExt(strImageFilename);
-
 			try
 			{
 				System.Drawing.Image.GetThumbnailImageAbort callb =new System.Drawing.Image.GetThumbnailImageAbort(ThumbnailCallback);
@@ -599,7 +597,7 @@ namespace ralleZa
 
 				// Fits the image into a 200x200 square. Example: a 400x800 image gives a 100x200
 				// thumbnail.
-				double RateW=(double)tempBM.Height/(double)tempBM.Width;
+				double RateW=(double)tempBM.Height/tempBM.Width;
 				double RateH=1;
 
 				int h=200, w=200,newW=0,newH=0;
@@ -628,8 +626,6 @@ namespace ralleZa
 		private Bitmap loadGIFThumbnailImage(string strImageFilename)
 		{
 			string strThisFunctionName = "spu_potnvw!loadGIFThumbnailImage";
-
-			string strExt = getFileNameExt(strImageFilename);
 
 			try
 			{
