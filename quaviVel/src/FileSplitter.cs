@@ -203,10 +203,9 @@ namespace quaviVel
 				FileStream fs = new FileStream(strSrcFileName,FileMode.Open,FileAccess.Read);
 				BinaryReader br = new BinaryReader(fs);
 
-				char[] charHeader = new char[1024];
 				// Reading the header leaves piece 0's stream positioned at its serial. The loop
 				// reads from there for i == 0.
-				charHeader = br.ReadChars(1024);
+				char[] charHeader = br.ReadChars(1024);
 
 				// The four marker chars must be equal. They also form the expected end marker of
 				// every piece.
@@ -361,9 +360,8 @@ namespace quaviVel
 					}
 
 					string strEnd = new string(cSerial);
-					strSerial =  strHeadExtend + "END" + strHeadExtend;
 
-					if (strEnd != strSerial) 
+					if (strEnd != strHeadExtend + "END" + strHeadExtend) 
 					{
 						strErrorMessage = " Invalid file end: " + strEnd;
 						br.Close();
@@ -384,10 +382,9 @@ namespace quaviVel
 
 				//2) compare flag file size
 				System.IO.FileInfo fi2 = new System.IO.FileInfo(strFlagFileName);
-				long fi2Size = fi2.Length;
 
 				// On a size mismatch the rebuilt file stays and all pieces are kept.
-				if (fi2Size != lFileSize) 
+				if (fi2.Length != lFileSize) 
 				{
 					strErrorMessage = "Concatted file size different from original file size.";
 					return false;
@@ -426,14 +423,11 @@ namespace quaviVel
 				}
 
 
-				System.IO.FileInfo fi = new System.IO.FileInfo(strSrcLeadFileName);
-
 				//1) Check the head file and check the whole size
 				FileStream fs = new FileStream(strSrcLeadFileName,FileMode.Open,FileAccess.Read);
 				BinaryReader br = new BinaryReader(fs);
 
-				char[] charHeader = new char[1024];
-				charHeader = br.ReadChars(1024);
+				char[] charHeader = br.ReadChars(1024);
 
 				string strHeadExtend = new string(charHeader, 0, 4);
 
@@ -500,16 +494,14 @@ namespace quaviVel
 		{
 			try 
 			{
-				bool checkHeader = false;
+				bool bLeadPiece = false;
 				strPieceFileName = strPieceFileName.Trim();
 
-				// A name shorter than 9 chars throws here and yields false.
-				string strTest = strPieceFileName.Substring(strPieceFileName.Length-9,9);
-
-				// The lead piece is recognised by its name suffix alone.
+				// The lead piece is recognised by its name suffix alone. A name shorter than 9 chars
+				// throws here and yields false.
 				if (strPieceFileName.Substring(strPieceFileName.Length-9,9) == "_0000.pie") 
 				{
-					checkHeader = true;
+					bLeadPiece = true;
 				}
 				if (!System.IO.File.Exists(strPieceFileName))
 				{
@@ -524,10 +516,9 @@ namespace quaviVel
 				BinaryReader br = new BinaryReader(fs);
 
 				//Skip the header of the lead piece
-				if (checkHeader) 
+				if (bLeadPiece) 
 				{
-					char[] charOutputPath = new char[1024];
-					charOutputPath = br.ReadChars(1024);
+					br.ReadChars(1024);
 					fileSize = fileSize - 1024;
 				}
 
@@ -565,9 +556,8 @@ namespace quaviVel
 				}
 
 				string strEnd = new string(cSerial);
-				strSerial = "END";
 
-				if (strEnd.Substring(4,3) != strSerial) 
+				if (strEnd.Substring(4,3) != "END") 
 				{
 					strErrorMessage = " Invalid file end: " + strEnd;
 					br.Close();
