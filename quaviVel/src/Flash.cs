@@ -21,7 +21,7 @@ namespace quaviVel
 			Application.Run(new Flash());
 		}
 
-		private spu_poExplorer m_startup = null;
+		private spu_poExplorer m_explorer = null;
 		private int m_intOpacityIndex = 0;
 
 		public Flash()
@@ -109,10 +109,10 @@ namespace quaviVel
 					//Hide this flash, bring up the explorer directly
 					this.tmrFlash.Enabled = false;
 					// The null check keeps the explorer from being created twice.
-					if(m_startup == null)
+					if(m_explorer == null)
 					{
-						m_startup = new spu_poExplorer();
-						m_startup.Show();
+						m_explorer = new spu_poExplorer();
+						m_explorer.Show();
 						this.Hide();
 					}
 					return;
@@ -137,10 +137,10 @@ namespace quaviVel
 				// The fade ends after about 100 ticks at 0.01 opacity each, or once fully opaque.
 				if(m_intOpacityIndex > 100 || (this.Opacity >= 1))
 				{
-					if(m_startup == null)
+					if(m_explorer == null)
 					{
-						m_startup = new spu_poExplorer();
-						m_startup.Show();
+						m_explorer = new spu_poExplorer();
+						m_explorer.Show();
 						this.Hide();
 					}
 

@@ -212,7 +212,7 @@ namespace quaviVel
 			this.Name = "LoginToSP";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Login To Scrapbooks Please";
-			this.Load += new System.EventHandler(this.frmUpload_Load);
+			this.Load += new System.EventHandler(this.LoginToSP_Load);
 			this.pnlAccountInfo.ResumeLayout(false);
 			this.panel1.ResumeLayout(false);
 			this.ResumeLayout(false);
@@ -228,11 +228,7 @@ namespace quaviVel
 			{
 				poSaveUploadLogin poSaveSettings = new poSaveUploadLogin();
                 
-				// Get the setting variables
-				string m_strSafeGuardUserEmail = txtEmail.Text;
-				string m_strSafeGuardPassword = txtPassword.Text;
-                
-				poSaveSettings.saveUploadLogin("SP", m_strSafeGuardUserEmail, m_strSafeGuardPassword); 
+				poSaveSettings.saveUploadLogin("SP", txtEmail.Text, txtPassword.Text); 
 			}
 			catch(Exception err)
 			{
@@ -371,7 +367,6 @@ namespace quaviVel
 				XmlDocument xmlDoc = new XmlDocument();
 				xmlDoc.LoadXml(strXML);
 				XmlElement xmlRootElem = xmlDoc.DocumentElement; 
-                XmlNodeList nl = xmlRootElem.GetElementsByTagName(strNodeName);
 
 				// We will only have one node.
 				// Loop through the child nodes until we find it.
@@ -395,7 +390,7 @@ namespace quaviVel
 		}
 
 		
-		private void frmUpload_Load(object sender, System.EventArgs e)
+		private void LoginToSP_Load(object sender, System.EventArgs e)
 		{
 			string strMethodName = "UploadToSF!Export_Load";
 

@@ -134,7 +134,7 @@ namespace quaviVel
             this.Name = "SelectAlbum";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Select Album";
-            this.Load += new System.EventHandler(this.frmUpload_Load);
+            this.Load += new System.EventHandler(this.SelectAlbum_Load);
             this.pnlAlbum.ResumeLayout(false);
             this.ResumeLayout(false);
 
@@ -198,7 +198,6 @@ namespace quaviVel
                 doc.LoadXml(strXML);
 
                 XmlElement root = doc.DocumentElement;
-                XmlNodeList nodeList = root.GetElementsByTagName(strNodeName);
 
                 // Only direct children of the root are checked, case-insensitively, and the first
                 // match wins; an empty string comes back when none match or parsing fails.
@@ -223,7 +222,7 @@ namespace quaviVel
 
 		#region Methods
 
-        private void frmUpload_Load(object sender, System.EventArgs e)
+        private void SelectAlbum_Load(object sender, System.EventArgs e)
 		{
 			string strMethodName = "UploadToSF!Export_Load";
 

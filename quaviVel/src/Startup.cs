@@ -54,7 +54,7 @@ namespace quaviVel
 			m_strDesc = "Select a Task.";
 
 			// The error log gets the install folder here, before any handler can call logError.
-			m_poErrLog.setErrLogPathInRegistry(Application.StartupPath.ToString());
+			m_poErrLog.setErrLogPathInRegistry(Application.StartupPath);
 		}
 
 		/// <summary>

@@ -71,7 +71,7 @@ namespace quaviVel
 			{
 				RegistryKey rk = Registry.LocalMachine.CreateSubKey(m_KeyPath);
 				string newKeyEnc = EncryptString(newKey);
-				rk.SetValue(strKeyname,(object)newKeyEnc);
+				rk.SetValue(strKeyname,newKeyEnc);
 				rk.Close();
 				return(true);
 			}

@@ -17,7 +17,7 @@ namespace quaviVel
 	/// </summary>
 	public class spu_poExplorer : System.Windows.Forms.Form
 	{
-		#region private memeber
+		#region private member
 		private System.Threading.Thread m_threadOpenFolder = null;
 		private string[] m_arrFileNames;
 		private bool m_bUserClicked = false;
@@ -28,7 +28,7 @@ namespace quaviVel
         private poUtils.poErrLog m_poErrLog = new poErrLog();
 		#endregion
 
-		#region Consturctor & Dispose
+		#region Constructor & Dispose
 		public spu_poExplorer()
 		{
 			// Each method logs exceptions under its own name rather than letting them leave the
@@ -427,7 +427,7 @@ namespace quaviVel
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             this.Text = "Image Explorer";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-            this.Load += new System.EventHandler(this.SecondExplorer_Load);
+            this.Load += new System.EventHandler(this.spu_poExplorer_Load);
             this.Closed += new System.EventHandler(this.spu_poExplorer_Closed);
             this.Activated += new System.EventHandler(this.spu_poExplorer_Activated);
             this.pnlHeader.ResumeLayout(false);
@@ -442,9 +442,9 @@ namespace quaviVel
         }
 		#endregion
 
-		private void SecondExplorer_Load(object sender, System.EventArgs e)
+		private void spu_poExplorer_Load(object sender, System.EventArgs e)
 		{
-			string strThisFunctionName = "spu_poExplorer!SecondExplorer_Load";
+			string strThisFunctionName = "spu_poExplorer!spu_poExplorer_Load";
 			
 			try{
                 this.BackColor = m_poConstant.FormBackgroundColor;
@@ -452,9 +452,9 @@ namespace quaviVel
                 this.Refresh();
 
                 LoginToSP oLoginToSP = new LoginToSP();
-                string strSPAccountID = "";
+                string strReply = "";
                 // At startup the login dialog is shown only when no account is already logged in.
-                bool bLoggedOn = oLoginToSP.checkAccountLogin(ref strSPAccountID);
+                bool bLoggedOn = oLoginToSP.checkAccountLogin(ref strReply);
                 if (!bLoggedOn)
                 {
                     showLoginWindow();
@@ -651,8 +651,7 @@ namespace quaviVel
                 foreach (string strDrive in strDrives)
                 {
                     // All drives share the same tree image.
-                    int idx = 3;
-                    TreeNode drive = new TreeNode(strDrive, idx, idx);
+                    TreeNode drive = new TreeNode(strDrive, 3, 3);
                     drive.Tag = strDrive;
                     // Each drive gets an empty child so that it shows an expand button. Its real
                     // folders are read only when it is expanded.
@@ -795,8 +794,8 @@ namespace quaviVel
                 DialogResult dlgResult;
 
                 LoginToSP oLoginToSP = new LoginToSP();
-                string strSPAccountID = "";
-                bool bLoggedOn = oLoginToSP.checkAccountLogin(ref strSPAccountID);
+                string strReply = "";
+                bool bLoggedOn = oLoginToSP.checkAccountLogin(ref strReply);
                 // If no account is logged in, the login dialog is shown. Cancelling it leaves the
                 // queue untouched.
                 if (!bLoggedOn)
@@ -823,9 +822,7 @@ namespace quaviVel
                 }
 
                 UploadQueue oUploadQueue = new UploadQueue();
-                // At this point bLoggedOn holds the result of saving the queue, not a login state.
-                bLoggedOn = oUploadQueue.saveUploadQueue(Application.StartupPath, "SP", strSelectedAlbumName, m_arrFileNames);
-                if (bLoggedOn)
+                if (oUploadQueue.saveUploadQueue(Application.StartupPath, "SP", strSelectedAlbumName, m_arrFileNames))
                 {
                     MessageBox.Show("The selected images are added to the upload queue.");
                     // The selection is cleared only on success, so after a failed add the same
@@ -895,7 +892,7 @@ namespace quaviVel
 				strAlbumName =  strAlbumName.Replace( "|", "");			
 
 				string strLineBuff="";
-				string strUploadQueuePath = Application.StartupPath.ToString() + "\\.uploadqueue.txt";					
+				string strUploadQueuePath = Application.StartupPath + "\\.uploadqueue.txt";					
 				// AppendText creates the file if needed and keeps any entries already in it.
 				sw = File.AppendText(strUploadQueuePath);
 				for(int i = 0; i < m_arrFileNames.Length;i++)
@@ -932,7 +929,6 @@ namespace quaviVel
 
 		private void spu_polstvw1_OnDoubleClickImage(string strImagePath)
 		{
-			string strThisFunctionName = "spu_poExplorer!spu_polstvw1_OnDoubleClickImage";
 		}
 
 		private void spu_polstvw1_OnClickImage(string strImagePath)
@@ -1022,8 +1018,8 @@ namespace quaviVel
             {
                 DialogResult dlgResult;
                 LoginToSP oLoginToSP = new LoginToSP();			
-                string strSPAccountID="";
-                bool bLoggedOn = oLoginToSP.checkAccountLogin(ref strSPAccountID);
+                string strReply="";
+                bool bLoggedOn = oLoginToSP.checkAccountLogin(ref strReply);
                 if( ! bLoggedOn)
                 {
                     dlgResult = oLoginToSP.ShowDialog();
