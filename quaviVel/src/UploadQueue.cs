@@ -192,7 +192,6 @@ namespace quaviVel
 		{
 			ArrayList arrlstRt = new ArrayList();
 			StreamReader sr =null;
-			ArrayList arrlstAlbums =new ArrayList();
 			try
 			{
 				if (!strAppPath.EndsWith("\\"))
@@ -283,7 +282,6 @@ namespace quaviVel
 		public string[] loadImageFilesByAlbumInArrayList(string strAlbumName, ArrayList arrlstUploadQueue)
 		{
 			string[] strRt  = new string[0];
-			StreamReader sr =null;
 			ArrayList arrlstImageFiles =new ArrayList();
 			try
 			{
@@ -318,10 +316,6 @@ namespace quaviVel
 			catch(Exception )
 			{
 				return strRt;
-			}
-			finally
-			{
-				try{if(sr != null)sr.Close();}catch(Exception){}
 			}
 		
 		}
