@@ -483,8 +483,8 @@ namespace runUploader
                 }
 				using (client) client.DownloadFile(m_strDownloadURL,strDestination);
                 //need to unzip           
-                UNZIP testzip=new UNZIP();
-                if (testzip.DoUnZIP(strDestination,Application.StartupPath+"\\")!="")
+                UNZIP objUnzip=new UNZIP();
+                if (objUnzip.DoUnZIP(strDestination,Application.StartupPath+"\\")!="")
                     return false;
                 Invoke(new MethodInvoker(delegate
                 {
